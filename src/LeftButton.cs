@@ -1,0 +1,19 @@
+using System;
+using TouchScript.Gestures;
+using UnityEngine;
+
+class LeftButton : MoveButton
+{
+    #region Singleton
+    public static LeftButton Instance { get; private set; }
+    #endregion
+
+    #region Initialization
+
+    public override void Initialize(Action<Location> goTolocation, IRatioFixer ratioFixer, IAdjuster adjuster)
+    {
+        base.Initialize(goTolocation, ratioFixer, adjuster);
+        Instance = this;
+    }
+    #endregion
+}

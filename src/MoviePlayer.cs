@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MoviePlayer : MobileMoviePlayer
+{
+	#region Test
+	private void Test()
+	{
+		
+	}
+		#endregion
+}

@@ -1,0 +1,51 @@
+using System;
+using UnityEngine;
+
+public class SliderTransformer : MonoBehaviour
+{
+
+    public float border1X;
+    public float border2X;
+
+
+
+    public float border1Y;
+    public float border2Y;
+
+
+    public Transform target;
+
+
+    private float y;
+
+    private float height;
+    private float width;
+    
+
+    private void Start()
+    {
+        if (target == null)
+        {
+            target = gameObject.GetComponent<Transform>();
+        }
+        if (border1X > border2X)
+        {
+            Extensions.Swap(border1X, border2X);
+            Extensions.Swap(border1Y, border2Y);
+        }
+        height = border2Y - border1Y;
+        width = Math.Abs(border1X - border2X);
+    }
+
+    private void Update()
+    {
+        if (transform.position.x > border1X)
+        {
+            if (transform.position.x < border2X)
+            {
+                y = height * (transform.position.x / width) * (transform.position.x / width);
+                transform.localPosition = new Vector3(transform.localPosition.x, y, transform.localPosition.z);
+            }
+        }
+    }
+}
