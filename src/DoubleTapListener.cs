@@ -14,6 +14,11 @@ public class DoubleTapListener : MonoBehaviour
     public Button.ButtonClickedEvent onDoubleTap;
 
 
+    private void Start()
+    {
+        Initialize();
+    }
+
     private void Initialize()
     {
         // Gesture order follows component order on the object.

@@ -10,6 +10,11 @@ public class Hand : MonoBehaviour
     private TweenPosition tween;
     private TweenAlpha fadeOut, fadeIn;
 
+    private void Start()
+    {
+        Initialize();
+    }
+
     private void Initialize()
     {
         sprite      = GetComponent<UIBasicSprite>();

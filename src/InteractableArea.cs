@@ -36,6 +36,11 @@ public class InteractableArea : MonoBehaviour
     IRatioFixer ratioFixer;
     IAdjuster adjuster;
 
+    private void Start()
+    {
+        Initialize(RatioFixer.Instance, null, null, AdvertiesmentManager.Instance);
+    }
+
     private void Initialize(IRatioFixer ratioFixer, Action onLevelUnload, Action<Vector2> onAdjust, IAdjuster adjuster)
     {
         if (isInitialiazed)

@@ -87,8 +87,8 @@ public class MoveButton : MonoBehaviour
 
         gesture.Tapped += (sender, args) =>
         {
-            GoToDestination();
             DeactivateButton();
+            GoToDestination();
         };
     }
     #endregion

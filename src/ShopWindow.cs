@@ -24,6 +24,7 @@ public class ShopWindow : MonoBehaviour
         fadeIn  = GetComponents<TweenAlpha>()[1];
         this.iRatioFixer = iRatioFixer;
         Subscriptions();
+        AdvertiesmentManager.Instance.onAdjusting += Adjust;
     }
 
     private void Subscriptions()

@@ -30,8 +30,8 @@ public class SliderTransformer : MonoBehaviour
         }
         if (border1X > border2X)
         {
-            Extensions.Swap(border1X, border2X);
-            Extensions.Swap(border1Y, border2Y);
+            Extensions.Swap(ref border1X, ref border2X);
+            Extensions.Swap(ref border1Y, ref border2Y);
         }
         height = border2Y - border1Y;
         width = Math.Abs(border1X - border2X);

@@ -46,8 +46,9 @@ public class SoundsManager : MonoBehaviour
     public AudioSource[] randomSounds1;
     public AudioSource[] dependentAudioSources;
     /// <summary>
-    /// Filled only through the inspector tooling; null makes GenerateAudioGameobjects throw.
+    /// Filled in the inspector; GenerateAudioGameobjects makes a child for each clip.
     /// </summary>
+    [ SerializeField ]
     private AudioClip[] clipsToCreate;
 
     [Space( 10 ) ]

@@ -16,6 +16,11 @@ public class StatesButton : MonoBehaviour
     private int currentState;
     private int statesCount;
 
+    private void Start()
+    {
+        Initialize();
+    }
+
     public virtual void Initialize()
     {
         if( gesture == null )

@@ -13,6 +13,11 @@ public class Tutorial : MonoBehaviour
     public DoubleTapListener doubleTapListener;
     public HintEffect effect;
 
+    private void Start()
+    {
+        Initialize();
+    }
+
     private void Initialize()
     {
         foreach( var hand in hands )
