@@ -61,23 +61,23 @@ public class DigitEffect : HintEffect
 		float timeCharger = 0f;
 		float distance = 0f;
 		float speed = UnityEngine.Random.Range(this.minSpeed, this.maxSpeed);
+		List<Transform> route = new List<Transform>(this.routePoints);
 		if (this.isReverse)
 		{
-			// Reverses the shared list in place, so each run of this coroutine flips the route
-			// direction again.
-			this.routePoints.Reverse();
+			// Reverses a copy, so the serialized route keeps its order for the next run.
+			route.Reverse();
 		}
 		while (true)
 		{
-			for (int index = 1; index < this.routePoints.Count;)
+			for (int index = 1; index < route.Count;)
 			{
 				do
 				{
 					timeCharger += Time.deltaTime;
 					// Distance is measured before the move, so a segment ends one frame after
 					// arriving within 0.2.
-					distance = Vector3.Distance(this.particles.transform.localPosition, this.routePoints[index].localPosition);
-					this.particles.transform.localPosition = Vector3.MoveTowards(this.routePoints[index - 1].localPosition, this.routePoints[index].localPosition, timeCharger * speed);
+					distance = Vector3.Distance(this.particles.transform.localPosition, route[index].localPosition);
+					this.particles.transform.localPosition = Vector3.MoveTowards(route[index - 1].localPosition, route[index].localPosition, timeCharger * speed);
 					yield return new WaitForFixedUpdate();
 				}
 				while (distance > 0.2f);
@@ -88,7 +88,7 @@ public class DigitEffect : HintEffect
 		}
 	}
 
-	public void Swap<T>(T a, T b)
+	public void Swap<T>(ref T a, ref T b)
 	{
 		T t = a;
 		a = b;

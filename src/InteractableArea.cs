@@ -38,10 +38,11 @@ public class InteractableArea : MonoBehaviour
 
     private void Start()
     {
-        Initialize(RatioFixer.Instance, null, null, AdvertiesmentManager.Instance);
+        Initialize(RatioFixer.Instance, handler => LevelLoader.Instance.onLevelUnloadEvent += handler,
+            handler => AdvertiesmentManager.Instance.onAdjusting += handler, AdvertiesmentManager.Instance);
     }
 
-    private void Initialize(IRatioFixer ratioFixer, Action onLevelUnload, Action<Vector2> onAdjust, IAdjuster adjuster)
+    private void Initialize(IRatioFixer ratioFixer, Action<Action> onLevelUnload, Action<Action<Vector2>> onAdjust, IAdjuster adjuster)
     {
         if (isInitialiazed)
             return;
@@ -59,10 +60,9 @@ public class InteractableArea : MonoBehaviour
 
         ratioFixer.Adjust(this2Dcollider, true, false, false, false);
 
-        // These add handlers only to the local delegate copies passed in, so the caller's
-        // delegates never reach OnLevelUnload or Adjust.
-        onLevelUnload += OnLevelUnload;
-        onAdjust += Adjust;
+        // The caller's subscribers attach the handlers to its level-unload and adjusting events.
+        onLevelUnload(OnLevelUnload);
+        onAdjust(Adjust);
 
         // Must run after the tweens are fetched, since it registers finish callbacks on them.
         Subscriptions();

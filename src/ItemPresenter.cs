@@ -73,6 +73,8 @@ public class ItemPresenter : MonoBehaviour
         FadeOut();
         itemSprite.atlas = atlas;
         itemSprite.spriteName = spriteName;
+        itemSprite.width = (int)size.x;
+        itemSprite.height = (int)size.y;
 
         // The close handler is added on each show; it clears every update subscriber at once when
         // the presenter closes.

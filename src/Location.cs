@@ -33,7 +33,7 @@ public class Location : MonoBehaviour
 
     private void GapDepths(int gapValue)
     {
-        foreach (var widget in GetComponentsInChildren<UIWidget>())
+        foreach (var widget in GetComponentsInChildren<UIWidget>(true))
         {
             widget.depth = widget.depth + gapValue;
         }
@@ -51,14 +51,11 @@ public class Location : MonoBehaviour
             }
         }));
 
-        // After the hide fade, the object is deactivated once per gesture found (at least once if
-        // any exist) and child depths are restored by adding the gap back.
+        // After the hide fade, the object is deactivated and child depths are restored by adding
+        // the gap back.
         fadeIn.onFinished.Add(new EventDelegate(() =>
         {
-            foreach (var tapGesture in GetComponentsInChildren<TapGesture>())
-            {
-                gameObject.SetActive(false);
-            }
+            gameObject.SetActive(false);
             GapDepths(fadeInDepthGap);
         }));
     }

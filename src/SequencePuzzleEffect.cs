@@ -64,8 +64,6 @@ public class SequencePuzzleEffect : HintEffect
             {
                 AttachToPuzzle();
             }
-
-            currentPointer.SetActiveEffect(value, withAdditionalEffect);
         }
         try
         {

@@ -39,12 +39,12 @@ public class SliderTransformer : MonoBehaviour
 
     private void Update()
     {
-        if (transform.position.x > border1X)
+        if (target.position.x > border1X)
         {
-            if (transform.position.x < border2X)
+            if (target.position.x < border2X)
             {
-                y = height * (transform.position.x / width) * (transform.position.x / width);
-                transform.localPosition = new Vector3(transform.localPosition.x, y, transform.localPosition.z);
+                y = height * (target.position.x / width) * (target.position.x / width);
+                target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z);
             }
         }
     }

@@ -64,6 +64,13 @@ public class ComponentTests : GameTest
         slider.localPosition = new Vector3(-150, 0, 0);
         Engine.Frame();
         Assert.Equal(-25f, slider.localPosition.y, 3); // (-250 - -350 reversed) * (-150 / 300)^2
+
+        var knob = new GameObject("Knob").transform; // a separate target moves instead of the slider
+        knob.localPosition = new Vector3(150, 0, 0);
+        var transformer = new GameObject("Rail").AddComponent<SliderTransformer>();
+        (transformer.target, transformer.border2X, transformer.border2Y) = (knob, 300, 100);
+        Engine.Frame();
+        Assert.Equal((25f, 0f), (knob.localPosition.y, transformer.transform.localPosition.y));
     }
 
     [Fact] // C4

@@ -36,6 +36,7 @@ public class LevelTests : GameTest
     {
         Open(1);
         Engine.Run(1);
+        int depth = Get<UIWidget>("Screwdriver").depth;
         for (int trip = 0; trip < 2; trip++)
         {
             Tap("RightButton");
@@ -53,6 +54,7 @@ public class LevelTests : GameTest
                 Assert.Equal((true, true, 1f), (Get<MoveButton>(button).IsActive, Get<Collider2D>(button).enabled, Alpha(button)));
         }
         Assert.Equal(4, Count("Sound: walk"));
+        Assert.Equal(depth, Get<UIWidget>("Screwdriver").depth); // lowered while the hall hid, restored when it was gone
     }
 
     [Fact] // L3
@@ -96,6 +98,9 @@ public class LevelTests : GameTest
         Tap("Hall");
         Engine.Run(1);
         Assert.Equal(0f, Alpha("ItemPresenter"));
+
+        ItemPresenter.Instance.ShowItem(Get<UISprite>("ItemFuse").atlas, "fuse", new Vector2(40, 60));
+        Assert.Equal(("fuse", 40, 60), (Get<UISprite>("ItemPresenter").spriteName, Get<UIWidget>("ItemPresenter").width, Get<UIWidget>("ItemPresenter").height));
     }
 
     [Fact] // L5
@@ -314,6 +319,7 @@ public class LevelTests : GameTest
         Assert.Equal(90f, Get<BoxCollider2D>("RightButton").size.x);
         Assert.Equal(150f, Get<BoxCollider2D>("Cupboard").size.x);
         Assert.Equal(75, Get<UIWidget>("PauseButton").width);
+        Assert.Equal(new Vector3(-637.5f, -225, 0), Get<TweenPosition>("Hand").from); // the tutorial hand's path
 
         Engine.Frame(); // the banner shows
         float banner = 1030 / 1080f;
@@ -389,6 +395,11 @@ public class LevelTests : GameTest
         Tap("Rug");
         Assert.InRange(Log.IndexOf("Sound: breakStuff"), 0, Log.IndexOf("Sound: screwing"));
         Assert.Equal(1, used);
+
+        Engine.Frame(); // the banner shows
+        Assert.Equal(300 * 1030 / 1080f, Get<BoxCollider2D>("Rug").size.x, 3);
+        LevelLoader.Instance.LoadMainMenu();
+        Assert.False(Get<Collider2D>("Rug").enabled);
     }
 
     [Fact] // L16
