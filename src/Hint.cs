@@ -150,8 +150,8 @@ public class Hint : MonoBehaviour
 			{
 				this.inventoryPointer.SetActive(true, this.currentSteps[location].requaredItem);
 			}
-			// Subscribed on every call that needs an item, so handlers may accumulate; FinishHint
-			// removes them repeatedly for that reason.
+			// Removed first, so repeated calls keep a single subscription.
+			this.inventoryPointer.onRightItemSelected -= new Action(this.OnRightItemSelected);
 			this.inventoryPointer.onRightItemSelected += new Action(this.OnRightItemSelected);
 		}
 	}
@@ -161,6 +161,7 @@ public class Hint : MonoBehaviour
 	/// </summary>
 	private void OnRightItemSelected()
 	{
+		this.inventory.itemChangesEvent -= new Action<Item>(this.OnWrongItemSelected);
 		this.inventory.itemChangesEvent += new Action<Item>(this.OnWrongItemSelected);
 		this.inventoryPointer.onRightItemSelected -= new Action(this.OnRightItemSelected);
 		this.inventoryPointer.SetActive(false, null);
@@ -192,6 +193,8 @@ public class Hint : MonoBehaviour
 		{
 			this.locationsManager.locationChangesEvent -= new Action<Location>(this.OnLocationChangeHandler);
 			this.currentSteps[this.locationsManager.CurrentLocation].SetActiveStep(false, true);
+			this.inventory.itemChangesEvent -= new Action<Item>(this.OnWrongItemSelected);
+			this.inventoryPointer.onRightItemSelected -= new Action(this.OnRightItemSelected);
 			this.isActive = false;
 			this.isUsed = true;
 			this.inventoryPointer.SetActive(false, null);
@@ -203,8 +206,8 @@ public class Hint : MonoBehaviour
 	{
 		this.locationsManager.locationChangesEvent -= new Action<Location>(this.OnLocationChangeHandler);
 		this.currentSteps[this.locationsManager.CurrentLocation].SetActiveStep(false, true);
-		// Each removal drops a single subscription; ten passes clear up to ten duplicates left by
-		// repeated subscriptions.
+		// Each removal drops a single subscription; the handlers are subscribed at most once, so
+		// these passes leave none attached.
 		for (int i = 0; i < 10; i++)
 		{
 			try

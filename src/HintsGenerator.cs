@@ -13,7 +13,7 @@ public class HintsGenerator : MonoBehaviour
     [Range(1, 999)]
     public float resolution;
 
-    [Range(0f, 1f)]
+    [Range(0.01f, 1f)]
     public float boundsAccuracy = 0.5f;
 
     [Range(0f, 9f)]
@@ -134,8 +134,7 @@ public class HintsGenerator : MonoBehaviour
         float bestHeight = BoundsSize(boundsPoints.Select(go => (Vector2)go.transform.position).ToArray()).y;
 
         // Tries rotations from 0 to 90 degrees in boundsAccuracy steps and keeps the one with the
-        // smallest axis-aligned box. A boundsAccuracy of 0 never ends this loop. Example: 0.5
-        // gives 181 tries.
+        // smallest axis-aligned box. Example: 0.5 gives 181 tries.
         for (float angle = 0; angle <= 90; angle += boundsAccuracy)
         {
             newEllipseGO.transform.localEulerAngles = new Vector3(0, 0, angle);
@@ -165,8 +164,9 @@ public class HintsGenerator : MonoBehaviour
             newEllipseGO.transform
         );
 
-        // Removing the container rotation before the offsets are added back keeps those offsets in
-        // world axes.
+        // The recentering offset was taken in the rotated frame, so it is turned back with the
+        // container before it is added; the start offset is in world axes already.
+        newCenter = newEllipseGO.transform.InverseTransformPoint(newCenter);
         newEllipseGO.transform.eulerAngles = Vector3.zero;
         pointsGO.ToList().ForEach(obj =>
         {
@@ -186,9 +186,9 @@ public class HintsGenerator : MonoBehaviour
         GameObject point;
         List<GameObject> outGOList = new List<GameObject>();
 
-        // Builds the upper half from 0 up to but not including π. Example: resolution 8 gives
-        // angles 0, π/4, π/2, 3π/4.
-        for (float angle = 0; angle < Mathf.PI; angle += Mathf.PI * 2 / resolution)
+        // Builds the upper half from 0 up to π, π included when the resolution is even; a quarter
+        // step of slack absorbs rounding. Example: resolution 8 gives angles 0, π/4, π/2, 3π/4, π.
+        for (float angle = 0; angle < Mathf.PI + Mathf.PI / resolution / 2; angle += Mathf.PI * 2 / resolution)
         {
             point = new GameObject();
             point.transform.parent = parent;
@@ -196,10 +196,10 @@ public class HintsGenerator : MonoBehaviour
             point.transform.position = new Vector3(width * Mathf.Cos(angle), height * Mathf.Sin(angle), 0);
         }
 
-        // Mirrors the upper points below the x axis in reverse order, skipping the first and last
-        // so the ends are not doubled and the loop runs one way. Example: 4 upper points add 2
-        // mirrored ones, 6 in all.
-        for (int i = outGOList.Count - 2; i > 0; i--)
+        // Mirrors the upper points below the x axis in reverse order, skipping the first, and the
+        // last when it lies on π, so the ends are not doubled and the loop runs one way. Example:
+        // 5 upper points add 3 mirrored ones, 8 in all.
+        for (int i = outGOList.Count - (resolution % 2 == 0 ? 2 : 1); i > 0; i--)
         {
             point = new GameObject();
             point.transform.parent = parent;

@@ -128,8 +128,13 @@ public class HintsManager : MonoBehaviour
 
     public void LaunchHint()
     {
-        // Takes the first unused hint; throws on null when every hint is used.
+        // Takes the first unused hint; when every hint is used nothing launches.
         var hint = hints.Find(h => h.IsUsed ? false : true);
+        if (hint == null)
+        {
+            return;
+        }
+
         hint.SetActiveHint(true);
         isActive = true;
 

@@ -392,10 +392,13 @@ public class SceneBuilder : MonoBehaviour
         {
             if (GameGlobalSettings.CoinsCurrentValue >= GameGlobalSettings.SingleHintCost)
             {
-                // Coins are taken before the hint launches.
-                GameGlobalSettings.CoinsCurrentValue -= GameGlobalSettings.SingleHintCost;
                 shop.CloseShop();
                 hintsManager.LaunchHint();
+                // Coins are taken once a hint has launched; with every hint used none launches.
+                if (hintsManager.IsActive)
+                {
+                    GameGlobalSettings.CoinsCurrentValue -= GameGlobalSettings.SingleHintCost;
+                }
             }
             else
             {

@@ -14,11 +14,29 @@ public class EditorCommandTests : GameTest
         return poly;
     }
 
+    // Resolution 8: the whole turn, so the points' mean is the centre.
     static void AssertOnEllipse(EllipseEffect effect, float cx, float cy)
     {
-        Assert.True(effect.routePoints.Count >= 6);
+        Assert.Equal(8, effect.routePoints.Count);
         foreach (var p in effect.routePoints.Select(t => t.position))
             Assert.Equal(1f, (p.x - cx) * (p.x - cx) / 1.21f + (p.y - cy) * (p.y - cy) / 0.3025f, 3);
+        AssertCentre(effect, cx, cy);
+    }
+
+    static void AssertCentre(EllipseEffect effect, float cx, float cy)
+    {
+        Assert.Equal(cx, effect.routePoints.Average(t => t.position.x), 3);
+        Assert.Equal(cy, effect.routePoints.Average(t => t.position.y), 3);
+    }
+
+    // An L of 2 by 1, arm 0.2 thick, turned 30 degrees about its corner at (1, 1), scaled up by 360.
+    static PolygonCollider2D TurnedL(GameObject go)
+    {
+        var poly = go.AddComponent<PolygonCollider2D>();
+        float c = Mathf.Cos(Mathf.PI / 6), s = Mathf.Sin(Mathf.PI / 6);
+        poly.SetPath(0, new[] { (0f, 0f), (2f, 0f), (2f, 0.2f), (0.2f, 0.2f), (0.2f, 1f), (0f, 1f) }
+            .Select(p => new Vector2(1 + p.Item1 * c - p.Item2 * s, 1 + p.Item1 * s + p.Item2 * c) * 360).ToArray());
+        return poly;
     }
 
     // Clears one of a builder's references; its GatherComponents must find the part again.
@@ -43,7 +61,7 @@ public class EditorCommandTests : GameTest
         gen.backButton = new GameObject("Back").AddComponent<HintStep>();
         gen.leftButton = new GameObject("Left").AddComponent<HintStep>();
         gen.rightButton = new GameObject("Right").AddComponent<HintStep>();
-        gen.additionalColliders = new List<Collider2D> { Polygon(new GameObject("Extra"), 360, 0) };
+        gen.additionalColliders = new List<Collider2D> { Polygon(new GameObject("Extra"), 360, 0), TurnedL(new GameObject("Bent")) };
 
         gen.GenerateSteps();
         var hall = gen.transform.Find("Hall");
@@ -56,6 +74,8 @@ public class EditorCommandTests : GameTest
 
         gen.GenerateAdditionalEllipses();
         AssertOnEllipse(Engine.Roots().Last(r => r.name == "Extra").GetComponentInChildren<EllipseEffect>(), 2, 0.5f);
+        // fitted turned back: centred on the middle of the L's own box, (1, 0.5) turned 30 degrees
+        AssertCentre(Engine.Roots().Last(r => r.name == "Bent").GetComponentInChildren<EllipseEffect>(), 1 + 0.8660f - 0.25f, 1 + 0.5f + 0.4330f);
 
         var point = Get<EllipseEffect>("ScrewdriverStep/Ellipse").routePoints[1];
         point.localPosition = new Vector3(1000, -500, 0);

@@ -193,8 +193,11 @@ public class LevelTests : GameTest
         Assert.Equal(20, Coins);
 
         Walk("RightButton");
+        Walk("LeftButton");
+        Walk("RightButton");
         Assert.False(Shown("ToKitchenStep/Circle"));
         Assert.True(Hints.InventoryPointer.IsActive); // the cupboard step needs the screwdriver
+        Assert.Single(((Delegate)Field(Hints.InventoryPointer, "onRightItemSelected")).GetInvocationList()); // once, however often it shows
         Assert.Equal(Inventory.Instance.MainslotPosition(), Go("PointerCircle").transform.localPosition);
         Inventory.Instance.SelectItem(Get<InventorySlot>("Spare1"));
         Assert.False(Hints.InventoryPointer.IsActive);
@@ -205,6 +208,20 @@ public class LevelTests : GameTest
         Assert.Equal("Hint3", Hints.Hints[0].name);
         Get<Hint>("Hint5").FinishHint(); // drops every hint before it
         Assert.Equal(new[] { "Hint6" }, Hints.Hints.Select(h => h.name));
+
+        Tap("ShopButton");
+        Engine.Run(1);
+        Tap("UseHint"); // hint 6
+        Walk("LeftButton");
+        Give("ItemKey"); // the exit door step shows
+        Get<Hint>("Hint6").SetActiveHint(false);
+        Inventory.Instance.UseAndDestroyItem();
+        Assert.False(Hints.InventoryPointer.IsActive); // a deactivated hint ignores item changes
+        Tap("ShopButton");
+        Engine.Run(1);
+        Tap("UseHint"); // every hint used: nothing launches, nothing is charged
+        Assert.Equal((10, false), (Coins, Hints.IsActive));
+        Assert.DoesNotContain("Exception", Log);
     }
 
     [Fact] // L8
