@@ -128,7 +128,8 @@ public class GameState
 			num += (int)b3;
 			this.ioStates.Add(@string, value);
 		}
-		// Zero items leaves itemIDs null, not an empty array.
+		// Zero items leaves itemIDs an empty array, as it was written.
+		this.itemIDs = new uint[0];
 		byte b4 = stateData[num];
 		if (b4 >= 1)
 		{
@@ -159,8 +160,12 @@ public class GameState
 			bytes = this.StringToBytes(current.Key);
 			memoryStream.WriteByte((byte)bytes.Length);
 			memoryStream.Write(bytes, 0, bytes.Length);
-			// Value lengths are truncated to one byte; arrays longer than 255 bytes corrupt every
-			// later field.
+			// Value lengths are one byte, so an array longer than 255 bytes is refused rather than
+			// written with a wrong length that would corrupt every later field.
+			if (current.Value.Length > byte.MaxValue)
+			{
+				throw new ArgumentException("State of " + current.Key + " is longer than 255 bytes");
+			}
 			memoryStream.WriteByte((byte)current.Value.Length);
 			memoryStream.Write(current.Value, 0, current.Value.Length);
 		}

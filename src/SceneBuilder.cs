@@ -37,7 +37,8 @@ public class SceneBuilder : MonoBehaviour
 
     /// <summary>
     /// Editor helper that refills the serialized references from children. rewardManager and
-    /// hintsManager are not gathered here and must be assigned by hand.
+    /// hintsManager are not gathered here and must be assigned by hand; the logger is no component,
+    /// so it is the engine's own.
     /// </summary>
     [ContextMenu("GatherComponents")]
     public void GatherComponents()
@@ -45,7 +46,7 @@ public class SceneBuilder : MonoBehaviour
         advertiesmentManager = GetComponentInChildren<AdvertiesmentManager>();
         locationsManager = GetComponentInChildren<LocationsManager>();
         soundsManager = GetComponentInChildren<SoundsManager>();
-        logger = GetComponentInChildren<UnityEngine.Logger>();
+        logger = Debug.unityLogger as UnityEngine.Logger;
         levelLoader = GetComponentInChildren<LevelLoader>(true);
         shop = GetComponentInChildren<Shop>();
         saveAndExit = GetComponentInChildren<SaveAndExit>();
@@ -367,6 +368,14 @@ public class SceneBuilder : MonoBehaviour
         {
             Debug.LogError("Error in PurchasingSubscriptions: " + e.Message);
         }
+    }
+
+    /// <summary>
+    /// The coin event is static and outlives the scene, so the shop's handler leaves with it.
+    /// </summary>
+    private void OnDestroy()
+    {
+        GameGlobalSettings.coinsCountChanges -= shop.CoinsCountHandler;
     }
 
     public void OnCoinsPurchasingHandler(int value)

@@ -80,10 +80,10 @@ public class SoundsManager : MonoBehaviour
     {
         Instance = this;
         // On first run the inspector value becomes the saved choice; afterwards the saved choice
-        // wins and goes through the setter, which also mutes and disables dependents.
+        // wins. Both go through the setter, which also mutes and disables dependents.
         if( !PlayerPrefs.HasKey( "SoundsActive" ) )
         {
-            PlayerPrefs.SetInt( "SoundsActive", Convert.ToInt32( soundsActive ) );
+            SoundsActive = soundsActive;
         }
         else
         {

@@ -159,6 +159,27 @@ public class LevelTests : GameTest
         Tap("CloseOffers");
         Engine.Run(1);
         Assert.False(Go("Offers").activeSelf || Get<Collider2D>("ShopBlocker").enabled);
+
+        // Through the main menu and back: only the live scene takes the next purchase and the coin changes.
+        Tap("PauseButton");
+        Engine.Run(1);
+        Tap("SaveExitButton");
+        Engine.Run(7);
+        Tap("Play");
+        Engine.Run(1);
+        Tap("Door1/Button");
+        Engine.Run(6);
+        ClearLog();
+        Tap("ShopButton");
+        Tap("Plus");
+        Engine.Run(1);
+        Tap("Offer1");
+        Engine.Frame();
+        coins += approve ? 20 : 0;
+        Assert.Equal((coins, coins.ToString()), (Coins, Get<UILabel>("Coins").text));
+        Assert.Equal(approve ? 1 : 0, Count("Sound: coinPurchasingSuccess"));
+        var coinHandlers = typeof(GameGlobalSettings).GetField("coinsCountChanges", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+        Assert.Equal(2, ((Delegate)coinHandlers.GetValue(null)).GetInvocationList().Length); // its own empty one and the live shop's
     }
 
     [Theory] // coins and hint cost

@@ -17,8 +17,12 @@ public class PublicCallTests : GameTest
         Assert.Equal("NoNameState", copy.StateName);
         Assert.Equal(states, copy.IoStates);
         Assert.Equal(new uint[] { 3, 70000 }, copy.Items);
-        Assert.Null(new GameState(new GameState("x", states, new uint[0]).StateData).Items);
+        var noItems = new GameState("x", states, new uint[0]).StateData;
+        Assert.Equal(noItems, new GameState(noItems).StateData);
+        Assert.Empty(new GameState(noItems).Items);
         Assert.Throws<NullReferenceException>(() => new GameState("x", new Dictionary<string, byte[]>(), new uint[0]));
+        states["Box"] = new byte[256]; // one byte holds its length no more
+        Assert.Throws<ArgumentException>(() => new GameState("x", states, new uint[0]));
     }
 
     [Fact]

@@ -5,6 +5,8 @@ namespace UnityEngine
 {
     public static class Debug
     {
+        public static ILogger unityLogger { get; } = new Logger();
+
         public static void Log(object message) { Console.WriteLine(Text(message)); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + Text(message)); }
         public static void LogError(object message) { Console.WriteLine("Error: " + Text(message)); }
@@ -31,7 +33,7 @@ namespace UnityEngine
         void LogError(string tag, object message);
     }
 
-    // A plain class, not a component (so GetComponent<Logger>() finds none); it writes through Debug.
+    // A plain class, not a component (so GetComponentInChildren<Logger>() throws, as in Unity); it writes through Debug.
     public class Logger : ILogger
     {
         public bool logEnabled { get; set; } = true;

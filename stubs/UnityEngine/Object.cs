@@ -103,6 +103,8 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
+            if (!typeof(Component).IsAssignableFrom(typeof(T)) && !typeof(T).IsInterface)
+                throw new ArgumentException(typeof(T).Name + " is neither a component nor an interface.");
             var result = new List<T>();
             CollectInChildren(this, includeInactive, result);
             return result.ToArray();
