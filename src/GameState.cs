@@ -96,51 +96,51 @@ public class GameState
 	/// </summary>
 	public GameState(byte[] stateData)
 	{
-		int num = 0;
-		this.sceneId = BitConverter.ToUInt32(stateData, num);
-		num += 4;
-		int num2 = BitConverter.ToInt32(stateData, num);
-		num += 4;
+		int offset = 0;
+		this.sceneId = BitConverter.ToUInt32(stateData, offset);
+		offset += 4;
+		int nameLength = BitConverter.ToInt32(stateData, offset);
+		offset += 4;
 		try
 		{
-			this.stateName = Encoding.Unicode.GetString(stateData, num, num2);
+			this.stateName = Encoding.Unicode.GetString(stateData, offset, nameLength);
 		}
 		catch (Exception)
 		{
 			this.stateName = "No name";
 		}
-		num += num2;
+		offset += nameLength;
 		this.ioStates = new Dictionary<string, byte[]>();
 		// Counts and lengths are single bytes, so more than 255 entries or keys over 127
 		// characters do not round-trip.
-		byte b = stateData[num];
-		num++;
-		List<byte> list = new List<byte>(stateData);
-		for (int i = 0; i < (int)b; i++)
+		byte statesCount = stateData[offset];
+		offset++;
+		List<byte> data = new List<byte>(stateData);
+		for (int i = 0; i < statesCount; i++)
 		{
-			byte b2 = stateData[num];
-			num++;
-			string @string = Encoding.Unicode.GetString(stateData, num, (int)b2);
-			num += (int)b2;
-			byte b3 = stateData[num];
-			num++;
-			byte[] value = list.GetRange(num, (int)b3).ToArray();
-			num += (int)b3;
-			this.ioStates.Add(@string, value);
+			byte keyLength = stateData[offset];
+			offset++;
+			string key = Encoding.Unicode.GetString(stateData, offset, keyLength);
+			offset += keyLength;
+			byte valueLength = stateData[offset];
+			offset++;
+			byte[] value = data.GetRange(offset, valueLength).ToArray();
+			offset += valueLength;
+			this.ioStates.Add(key, value);
 		}
 		// Zero items leaves itemIDs an empty array, as it was written.
 		this.itemIDs = new uint[0];
-		byte b4 = stateData[num];
-		if (b4 >= 1)
+		byte itemsCount = stateData[offset];
+		if (itemsCount >= 1)
 		{
-			num++;
-			List<uint> list2 = new List<uint>();
-			for (int j = 0; j < (int)b4; j++)
+			offset++;
+			List<uint> items = new List<uint>();
+			for (int j = 0; j < itemsCount; j++)
 			{
-				list2.Add(BitConverter.ToUInt32(stateData, num));
-				num += 4;
+				items.Add(BitConverter.ToUInt32(stateData, offset));
+				offset += 4;
 			}
-			this.itemIDs = list2.ToArray();
+			this.itemIDs = items.ToArray();
 		}
 	}
 
@@ -171,11 +171,9 @@ public class GameState
 		}
 		// Throws if itemIDs is null.
 		memoryStream.WriteByte((byte)this.itemIDs.Length);
-		uint[] array = this.itemIDs;
-		for (int i = 0; i < array.Length; i++)
+		foreach (uint itemID in this.itemIDs)
 		{
-			uint num = array[i];
-			bytes = BitConverter.GetBytes(num);
+			bytes = BitConverter.GetBytes(itemID);
 			memoryStream.Write(bytes, 0, bytes.Length);
 		}
 		return memoryStream.ToArray();
@@ -187,10 +185,8 @@ public class GameState
 	public byte[] StringToBytes(string str)
 	{
 		List<byte> list = new List<byte>();
-		char[] array = str.ToCharArray();
-		for (int i = 0; i < array.Length; i++)
+		foreach (char value in str)
 		{
-			char value = array[i];
 			list.AddRange(BitConverter.GetBytes(value));
 		}
 		return list.ToArray();
