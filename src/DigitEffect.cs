@@ -82,8 +82,7 @@ public class DigitEffect : HintEffect
 				}
 				while (distance > 0.2f);
 				timeCharger = 0f;
-				int num = index + 1;
-				index = num;
+				index++;
 			}
 		}
 	}

@@ -47,9 +47,9 @@ public class EllipseEffect : HintEffect
 	private Vector3[] GenerateEllipsePositions(float xRadius, float yRadius, float resolution)
 	{
 		List<Vector3> list = new List<Vector3>();
-		for (float num = 0f; num < 3.14159274f; num += 6.28318548f / resolution)
+		for (float angle = 0f; angle < Mathf.PI; angle += Mathf.PI * 2 / resolution)
 		{
-			list.Add(new Vector3(xRadius * Mathf.Cos(num), yRadius * Mathf.Sin(num), 0f));
+			list.Add(new Vector3(xRadius * Mathf.Cos(angle), yRadius * Mathf.Sin(angle), 0f));
 		}
 		for (int i = list.Count - 2; i > 0; i--)
 		{
@@ -60,7 +60,6 @@ public class EllipseEffect : HintEffect
 
 	public override void SetActiveEffect(bool value, bool withAdditionalEffect = true)
 	{
-		bool flag = true;
 		if (!value)
 		{
 			base.StopAllCoroutines();
@@ -69,7 +68,7 @@ public class EllipseEffect : HintEffect
 		}
 		else
 		{
-			if (value == flag)
+			if (value)
 			{
 				this.emitter.enabled = true;
 				this.noise.enabled = false;
@@ -101,8 +100,7 @@ public class EllipseEffect : HintEffect
 				}
 				while (distance > this.distanceTrashold);
 				timeCharger = 0f;
-				int num = index + 1;
-				index = num;
+				index++;
 			}
 		}
 	}

@@ -68,10 +68,8 @@ public static class GameGlobalSettings
 		get
 		{
 			Dictionary<string, ProductType> dictionary = new Dictionary<string, ProductType>();
-			string[] coinsPacksIDs = GameGlobalSettings.CoinsPacksIDs;
-			for (int i = 0; i < coinsPacksIDs.Length; i++)
+			foreach (string key in GameGlobalSettings.CoinsPacksIDs)
 			{
-				string key = coinsPacksIDs[i];
 				dictionary.Add(key, ProductType.Consumable);
 			}
 			dictionary.Add(GameGlobalSettings.removeAdsID, ProductType.NonConsumable);
@@ -95,11 +93,9 @@ public static class GameGlobalSettings
 		get
 		{
 			List<string> list = new List<string>();
-			uint[] array = GameGlobalSettings.coinPacks;
-			for (int i = 0; i < array.Length; i++)
+			foreach (uint pack in GameGlobalSettings.coinPacks)
 			{
-				uint num = array[i];
-				list.Add(GameGlobalSettings.CoinsProductIdTemplate + num);
+				list.Add(GameGlobalSettings.CoinsProductIdTemplate + pack);
 			}
 			return list.ToArray();
 		}
@@ -186,11 +182,9 @@ public static class GameGlobalSettings
 		get
 		{
 			List<int> list = new List<int>();
-			uint[] array = GameGlobalSettings.coinPacks;
-			for (int i = 0; i < array.Length; i++)
+			foreach (uint pack in GameGlobalSettings.coinPacks)
 			{
-				uint item = array[i];
-				list.Add((int)item);
+				list.Add((int)pack);
 			}
 			return list.ToArray();
 		}
@@ -291,12 +285,12 @@ public static class GameGlobalSettings
 	{
 		get
 		{
-			string @string = PlayerPrefs.GetString("IsLoggerEnabled");
-			if (string.IsNullOrEmpty(@string))
+			string value = PlayerPrefs.GetString("IsLoggerEnabled");
+			if (string.IsNullOrEmpty(value))
 			{
 				return true;
 			}
-			return Convert.ToBoolean(@string);
+			return Convert.ToBoolean(value);
 		}
 		set
 		{
