@@ -90,11 +90,9 @@ public class Hint : MonoBehaviour
 		this.inventoryPointer = inventoryPointer;
 		this.allSteps = allSteps;
 		this.currentSteps = new Dictionary<Location, HintStep>();
-		Location[] array = allLocations;
-		for (int i = 0; i < array.Length; i++)
+		foreach (Location location in allLocations)
 		{
-			Location key = array[i];
-			this.currentSteps.Add(key, defaultStep);
+			this.currentSteps.Add(location, defaultStep);
 		}
 		foreach (HintStep current in this.startSteps)
 		{
@@ -151,8 +149,8 @@ public class Hint : MonoBehaviour
 				this.inventoryPointer.SetActive(true, this.currentSteps[location].requaredItem);
 			}
 			// Removed first, so repeated calls keep a single subscription.
-			this.inventoryPointer.onRightItemSelected -= new Action(this.OnRightItemSelected);
-			this.inventoryPointer.onRightItemSelected += new Action(this.OnRightItemSelected);
+			this.inventoryPointer.onRightItemSelected -= this.OnRightItemSelected;
+			this.inventoryPointer.onRightItemSelected += this.OnRightItemSelected;
 		}
 	}
 
@@ -161,9 +159,9 @@ public class Hint : MonoBehaviour
 	/// </summary>
 	private void OnRightItemSelected()
 	{
-		this.inventory.itemChangesEvent -= new Action<Item>(this.OnWrongItemSelected);
-		this.inventory.itemChangesEvent += new Action<Item>(this.OnWrongItemSelected);
-		this.inventoryPointer.onRightItemSelected -= new Action(this.OnRightItemSelected);
+		this.inventory.itemChangesEvent -= this.OnWrongItemSelected;
+		this.inventory.itemChangesEvent += this.OnWrongItemSelected;
+		this.inventoryPointer.onRightItemSelected -= this.OnRightItemSelected;
 		this.inventoryPointer.SetActive(false, null);
 		this.OnLocationChangeHandler(this.locationsManager.CurrentLocation);
 	}
@@ -172,7 +170,7 @@ public class Hint : MonoBehaviour
 	{
 		if (item != this.currentSteps[this.locationsManager.CurrentLocation].requaredItem)
 		{
-			this.inventory.itemChangesEvent -= new Action<Item>(this.OnWrongItemSelected);
+			this.inventory.itemChangesEvent -= this.OnWrongItemSelected;
 			this.OnLocationChangeHandler(this.locationsManager.CurrentLocation);
 		}
 	}
@@ -185,16 +183,16 @@ public class Hint : MonoBehaviour
 	{
 		if (value)
 		{
-			this.locationsManager.locationChangesEvent += new Action<Location>(this.OnLocationChangeHandler);
+			this.locationsManager.locationChangesEvent += this.OnLocationChangeHandler;
 			this.OnLocationChangeHandler(this.locationsManager.CurrentLocation);
 			this.isActive = true;
 		}
 		else
 		{
-			this.locationsManager.locationChangesEvent -= new Action<Location>(this.OnLocationChangeHandler);
+			this.locationsManager.locationChangesEvent -= this.OnLocationChangeHandler;
 			this.currentSteps[this.locationsManager.CurrentLocation].SetActiveStep(false, true);
-			this.inventory.itemChangesEvent -= new Action<Item>(this.OnWrongItemSelected);
-			this.inventoryPointer.onRightItemSelected -= new Action(this.OnRightItemSelected);
+			this.inventory.itemChangesEvent -= this.OnWrongItemSelected;
+			this.inventoryPointer.onRightItemSelected -= this.OnRightItemSelected;
 			this.isActive = false;
 			this.isUsed = true;
 			this.inventoryPointer.SetActive(false, null);
@@ -204,7 +202,7 @@ public class Hint : MonoBehaviour
 
 	public void FinishHint()
 	{
-		this.locationsManager.locationChangesEvent -= new Action<Location>(this.OnLocationChangeHandler);
+		this.locationsManager.locationChangesEvent -= this.OnLocationChangeHandler;
 		this.currentSteps[this.locationsManager.CurrentLocation].SetActiveStep(false, true);
 		// Each removal drops a single subscription; the handlers are subscribed at most once, so
 		// these passes leave none attached.
@@ -212,14 +210,14 @@ public class Hint : MonoBehaviour
 		{
 			try
 			{
-				this.inventory.itemChangesEvent -= new Action<Item>(this.OnWrongItemSelected);
+				this.inventory.itemChangesEvent -= this.OnWrongItemSelected;
 			}
 			catch
 			{
 			}
 			try
 			{
-				this.inventoryPointer.onRightItemSelected -= new Action(this.OnRightItemSelected);
+				this.inventoryPointer.onRightItemSelected -= this.OnRightItemSelected;
 			}
 			catch
 			{
