@@ -236,21 +236,21 @@ public class HintsGenerator : MonoBehaviour
     /// </summary>
     float BoundSquare(Transform[] points)
     {
-        float width = points.Min(transform => transform.position.x),
-            width_max = points.Max(transform => transform.position.x),
-            height = points.Min(transform => transform.position.y),
-            height_max = points.Max(transform => transform.position.y);
+        float xMin = points.Min(transform => transform.position.x),
+            xMax = points.Max(transform => transform.position.x),
+            yMin = points.Min(transform => transform.position.y),
+            yMax = points.Max(transform => transform.position.y);
 
-        return (width_max - width) * (height_max - height);
+        return (xMax - xMin) * (yMax - yMin);
     }
     Vector2 BoundsSize(Vector2[] points)
     {
-        float width = points.Min(point => point.x),
-            width_max = points.Max(point => point.x),
-            height = points.Min(point => point.y),
-            height_max = points.Max(point => point.y);
+        float xMin = points.Min(point => point.x),
+            xMax = points.Max(point => point.x),
+            yMin = points.Min(point => point.y),
+            yMax = points.Max(point => point.y);
 
-        return new Vector2(width_max - width, height_max - height);
+        return new Vector2(xMax - xMin, yMax - yMin);
     }
 
     /// <summary>
@@ -258,12 +258,12 @@ public class HintsGenerator : MonoBehaviour
     /// </summary>
     Vector2 GetCenter(Vector2[] points)
     {
-        float width = points.Min(point => point.x),
-            width_max = points.Max(point => point.x),
-            height = points.Min(point => point.y),
-            height_max = points.Max(point => point.y);
+        float xMin = points.Min(point => point.x),
+            xMax = points.Max(point => point.x),
+            yMin = points.Min(point => point.y),
+            yMax = points.Max(point => point.y);
 
-        return new Vector2((width + width_max) / 2, (height + height_max) / 2);
+        return new Vector2((xMin + xMax) / 2, (yMin + yMax) / 2);
     }
 
     [ContextMenu("GenerateAdditionalEllipses")]
