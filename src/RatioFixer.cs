@@ -37,25 +37,25 @@ public class RatioFixer : MonoBehaviour, IRatioFixer
 
         if (collider is BoxCollider2D)
         {
-            var temp = (BoxCollider2D)collider;
-            temp.size = new Vector2(newSize.x * temp.size.x, temp.size.y);
+            var box = (BoxCollider2D)collider;
+            box.size = new Vector2(newSize.x * box.size.x, box.size.y);
         }
         else if (collider is PolygonCollider2D)
         {
-            var temp = (PolygonCollider2D)collider;
-            for (int i = 0; i < temp.pathCount; i++)
+            var polygon = (PolygonCollider2D)collider;
+            for (int i = 0; i < polygon.pathCount; i++)
             {
                 // GetPath returns a fresh array, so points are built into a new array and written
                 // back with SetPath; editing the returned array alone would not change the
                 // collider.
-                var newPathPoints = new Vector2[temp.GetPath(i).Length];
+                var newPathPoints = new Vector2[polygon.GetPath(i).Length];
 
                 for (int j = 0; j < newPathPoints.Length; j++)
                 {
-                    newPathPoints[j] = new Vector2(temp.GetPath(i)[j].x * newSize.x, temp.GetPath(i)[j].y * newSize.y);
+                    newPathPoints[j] = new Vector2(polygon.GetPath(i)[j].x * newSize.x, polygon.GetPath(i)[j].y * newSize.y);
                 }
 
-                temp.SetPath(i, newPathPoints);
+                polygon.SetPath(i, newPathPoints);
             }
         }
 
@@ -78,29 +78,29 @@ public class RatioFixer : MonoBehaviour, IRatioFixer
 
         if (collider is BoxCollider2D)
         {
-            var temp = (BoxCollider2D)collider;
-            var newSize = new Vector2(temp.size.x * correctionMultiplier, temp.size.y);
+            var box = (BoxCollider2D)collider;
+            var newSize = new Vector2(box.size.x * correctionMultiplier, box.size.y);
 
             if (withYOxis)
             {
                 newSize.y = newSize.y * correctionMultiplier;
             }
 
-            temp.size = newSize;
+            box.size = newSize;
         }
         else if (collider is PolygonCollider2D)
         {
-            var temp = (PolygonCollider2D)collider;
-            for (int i = 0; i < temp.pathCount; i++)
+            var polygon = (PolygonCollider2D)collider;
+            for (int i = 0; i < polygon.pathCount; i++)
             {
-                var newPathPoints = new Vector2[temp.GetPath(i).Length];
+                var newPathPoints = new Vector2[polygon.GetPath(i).Length];
 
-                for (int j = 0; j < temp.GetPath(i).Length; j++)
+                for (int j = 0; j < polygon.GetPath(i).Length; j++)
                 {
-                    newPathPoints[j] = new Vector2(temp.GetPath(i)[j].x *= correctionMultiplier, temp.GetPath(i)[j].y);
+                    newPathPoints[j] = new Vector2(polygon.GetPath(i)[j].x *= correctionMultiplier, polygon.GetPath(i)[j].y);
                 }
 
-                temp.SetPath(i, newPathPoints);
+                polygon.SetPath(i, newPathPoints);
             }
         }
 
@@ -140,14 +140,14 @@ public class RatioFixer : MonoBehaviour, IRatioFixer
         }
         else if (collider is PolygonCollider2D)
         {
-            var temp = (PolygonCollider2D)collider;
-            for (int i = 0; i < temp.pathCount; i++)
+            var polygon = (PolygonCollider2D)collider;
+            for (int i = 0; i < polygon.pathCount; i++)
             {
-                var newPathPoints = new Vector2[temp.GetPath(i).Length];
+                var newPathPoints = new Vector2[polygon.GetPath(i).Length];
 
-                for (int j = 0; j < temp.GetPath(i).Length; j++)
+                for (int j = 0; j < polygon.GetPath(i).Length; j++)
                 {
-                    newPathPoints[j] = new Vector2(temp.GetPath(i)[j].x, temp.GetPath(i)[j].y);
+                    newPathPoints[j] = new Vector2(polygon.GetPath(i)[j].x, polygon.GetPath(i)[j].y);
 
                     if (width)
                     {
@@ -160,7 +160,7 @@ public class RatioFixer : MonoBehaviour, IRatioFixer
                     }
                 }
 
-                temp.SetPath(i, newPathPoints);
+                polygon.SetPath(i, newPathPoints);
             }
         }
 
@@ -192,14 +192,14 @@ public class RatioFixer : MonoBehaviour, IRatioFixer
 
     public void Adjust(Transform transform, bool withYOxis = false)
     {
-        var temp = new Vector3(transform.position.x * correctionMultiplier, transform.position.y, transform.position.z);
+        var position = new Vector3(transform.position.x * correctionMultiplier, transform.position.y, transform.position.z);
 
         if (withYOxis)
         {
-            temp.y = temp.y * correctionMultiplier;
+            position.y = position.y * correctionMultiplier;
         }
 
-        transform.position = temp;
+        transform.position = position;
     }
 
     /// <summary>
