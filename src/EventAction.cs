@@ -35,8 +35,8 @@ public class EventAction : MonoBehaviour
 			{
 				return false;
 			}
-			UIButton component = base.GetComponent<UIButton>();
-			return component == null || component.isEnabled;
+			UIButton button = base.GetComponent<UIButton>();
+			return button == null || button.isEnabled;
 		}
 	}
 

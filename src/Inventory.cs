@@ -196,7 +196,7 @@ public class Inventory : MonoBehaviour, IInventory
         }
     }
 
-    private void MainSlotTapedOnceHandler(InventorySlot arg1, Item arg2)
+    private void MainSlotTapedOnceHandler(InventorySlot slot, Item item)
     {
         InventoryButtonPressedHandler(null, null);
     }
@@ -319,7 +319,7 @@ public class Inventory : MonoBehaviour, IInventory
     }
 
     Vector2 touchPoint;
-    Collider2D tempCollider;
+    Collider2D touchedCollider;
 
     private void DownOnClickHandler(object sender, EventArgs args)
     {
@@ -330,19 +330,19 @@ public class Inventory : MonoBehaviour, IInventory
             // Reads the mouse position even for touches, which works because Unity mirrors the
             // first touch to the mouse.
             touchPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            tempCollider = Physics2D.OverlapPoint(touchPoint);
+            touchedCollider = Physics2D.OverlapPoint(touchPoint);
 
             foreach (var slot in spares)
             {
                 // Taps on a spare or on the inventory button keep the spares up; anything else
                 // lowers them.
-                if (tempCollider == slot.GetComponent<Collider2D>())
+                if (touchedCollider == slot.GetComponent<Collider2D>())
                 {
                     return;
                 }
             }
 
-            if (tempCollider == inventoryButtonCollider)
+            if (touchedCollider == inventoryButtonCollider)
                 return;
 
             MoveDownSpares();
