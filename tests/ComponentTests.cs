@@ -1,11 +1,11 @@
-// C1-C6: components the engine starts, in the example's level or made as a scene makes them.
+// Components the engine starts, in the example's level or made as a scene makes them.
 using UnityEngine;
 using Xunit;
 using static EventAction.Trigger;
 
 public class ComponentTests : GameTest
 {
-    [Theory] // C1
+    [Theory]
     [InlineData(OnClick, "tap", 1)]
     [InlineData(OnClick, "tap locked button", 0)]
     [InlineData(OnPress, "tap", 1)]
@@ -38,7 +38,7 @@ public class ComponentTests : GameTest
         Assert.Equal(runs, ran);
     }
 
-    [Fact] // C2
+    [Fact]
     public void PositionRestriction_keeps_x_within_its_range()
     {
         Open(1);
@@ -54,7 +54,7 @@ public class ComponentTests : GameTest
         Assert.Equal(restriction.from, slider.localPosition.x);
     }
 
-    [Fact] // C3
+    [Fact]
     public void SliderTransformer_moves_y_on_a_parabola_between_swapped_borders()
     {
         Open(1);
@@ -73,7 +73,7 @@ public class ComponentTests : GameTest
         Assert.Equal((25f, 0f), (knob.localPosition.y, transformer.transform.localPosition.y));
     }
 
-    [Fact] // C4
+    [Fact]
     public void GridTester_sets_cell_snap_at_start()
     {
         Open(1);
@@ -81,7 +81,7 @@ public class ComponentTests : GameTest
         Assert.Equal(UIGrid.Arrangement.CellSnap, Get<UIGrid>("Shelf").arrangement);
     }
 
-    [Fact] // C5
+    [Fact]
     public void UIButtonFix_hides_a_move_button_without_destination()
     {
         Open(1);
@@ -90,7 +90,7 @@ public class ComponentTests : GameTest
         Assert.Equal(1f, Alpha("RightButton"));
     }
 
-    [Fact] // C6
+    [Fact]
     public void StatesButton_shows_the_next_sprite_and_wraps()
     {
         Open(1);

@@ -1,4 +1,4 @@
-// E1-E2: the editor's ContextMenu commands, run on the example's scenes.
+// The editor's ContextMenu commands, run on the example's scenes.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -47,7 +47,7 @@ public class EditorCommandTests : GameTest
         Assert.Same(part, Field(builder, field));
     }
 
-    [Fact] // E1
+    [Fact]
     public void HintsGenerator_builds_steps_and_fits_ellipses()
     {
         Open(1);
@@ -83,7 +83,7 @@ public class EditorCommandTests : GameTest
         Assert.Equal(new Vector3(630, -350, 0), point.localPosition);
     }
 
-    [Fact] // E2
+    [Fact]
     public void Gathering_commands_collect_the_level_parts()
     {
         Open(1);
@@ -123,7 +123,7 @@ public class EditorCommandTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("SoundsActive"));
     }
 
-    [Fact] // E2
+    [Fact]
     public void Housekeeping_commands_anchor_reset_and_start_effects()
     {
         Open(1);
@@ -150,7 +150,7 @@ public class EditorCommandTests : GameTest
         Assert.False(Get<ParticleSystem>("HatchStep/Ellipse/Particles").emission.enabled);
     }
 
-    [Fact] // E2
+    [Fact]
     public void Menu_commands_gather_and_reset_modes_purchases_and_levels()
     {
         Open(0);

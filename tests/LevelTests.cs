@@ -1,4 +1,4 @@
-// L1-L16: a level (scenes 1-12) as the example lays it out, played with taps.
+// A level (scenes 1-12) as the example lays it out, played with taps.
 using System;
 using System.Linq;
 using TouchScript.Gestures;
@@ -11,7 +11,7 @@ public class LevelTests : GameTest
     static bool Shown(string circle) => Get<CircleEffect>(circle).rotator.enabled;
     static HintsManager Hints => Get<HintsManager>("HintsManager");
 
-    [Fact] // L1
+    [Fact]
     public void Level_starts_every_part_in_order_and_shows_the_start_location()
     {
         Open(1);
@@ -31,7 +31,7 @@ public class LevelTests : GameTest
         Assert.Equal("30", Get<UILabel>("Coins").text);
     }
 
-    [Fact] // L2
+    [Fact]
     public void Move_buttons_walk_to_the_neighbours_and_follow_them()
     {
         Open(1);
@@ -57,7 +57,7 @@ public class LevelTests : GameTest
         Assert.Equal(depth, Get<UIWidget>("Screwdriver").depth); // lowered while the hall hid, restored when it was gone
     }
 
-    [Fact] // L3
+    [Fact]
     public void Objects_run_their_actions_with_and_without_the_item_and_keep_their_state()
     {
         Open(1);
@@ -83,7 +83,7 @@ public class LevelTests : GameTest
         Assert.Equal(state, LocationsManager.Instance.GetState());
     }
 
-    [Fact] // L4
+    [Fact]
     public void Picking_up_stores_the_item_and_presents_it_until_the_next_tap()
     {
         Open(1);
@@ -103,7 +103,7 @@ public class LevelTests : GameTest
         Assert.Equal(("fuse", 40, 60), (Get<UISprite>("ItemPresenter").spriteName, Get<UIWidget>("ItemPresenter").width, Get<UIWidget>("ItemPresenter").height));
     }
 
-    [Fact] // L5
+    [Fact]
     public void Inventory_button_raises_the_spares_taps_select_and_present_and_the_spares_lower()
     {
         Open(1);
@@ -137,7 +137,7 @@ public class LevelTests : GameTest
         Assert.False(inv.Contains(fuse));
     }
 
-    [Theory] // L6, and the store: unpaid purchases refused, approved only when the test says so
+    [Theory] // The store: unpaid purchases refused, approved only when the test says so
     [InlineData(false, 30)]
     [InlineData(true, 50)]
     public void Shop_opens_goes_to_the_offers_and_an_offer_asks_the_store(bool approve, int coins)
@@ -198,7 +198,7 @@ public class LevelTests : GameTest
         Assert.Equal(!launched, Go("NoCoins").activeSelf);
     }
 
-    [Fact] // L7
+    [Fact]
     public void A_hint_shows_the_step_of_the_current_location_and_points_at_the_needed_item()
     {
         Open(1);
@@ -245,7 +245,7 @@ public class LevelTests : GameTest
         Assert.DoesNotContain("Exception", Log);
     }
 
-    [Fact] // L8
+    [Fact]
     public void Hint_effects_route_their_particles_and_point_at_what_comes_next()
     {
         Open(1);
@@ -274,7 +274,7 @@ public class LevelTests : GameTest
         Assert.Equal(Go("MainSlot").transform.localPosition, Go("PointerCircle").transform.localPosition);
     }
 
-    [Fact] // L9
+    [Fact]
     public void Sequence_puzzle_and_state_slots_are_solved_by_taps()
     {
         Open(1);
@@ -305,7 +305,7 @@ public class LevelTests : GameTest
         Assert.True(Get<Collider2D>("Key").enabled);
     }
 
-    [Fact] // L10
+    [Fact]
     public void Pause_drops_the_menu_and_save_and_exit_loads_the_main_menu_without_falling()
     {
         Open(1);
@@ -328,7 +328,7 @@ public class LevelTests : GameTest
         Assert.Contains("WithoutFalling => WithoutFalling", Log);
     }
 
-    [Theory] // L11
+    [Theory]
     [InlineData(0, 2)]
     [InlineData(5, 5)]
     public void Exit_door_completes_the_level_and_the_lobby_opens_with_the_next_door(int before, int after)
@@ -347,7 +347,7 @@ public class LevelTests : GameTest
         Assert.False(Get<UIButton>($"Door{after + 2}/Button").enabled);
     }
 
-    [Fact] // L12
+    [Fact]
     public void Parts_are_fitted_to_a_4_3_screen_and_then_to_the_banner()
     {
         Screen.width = 1440; // 4:3 against 16:9: 0.75
@@ -380,7 +380,7 @@ public class LevelTests : GameTest
         Assert.Equal(rescales == 1 ? 1030 / 1080f * 120 : 120, Get<BoxCollider2D>("RightButton").size.x, 3);
     }
 
-    [Fact] // L13
+    [Fact]
     public void Reward_timer_counts_down_90_seconds_then_reports_the_reward_ready()
     {
         Open(1);
@@ -398,7 +398,7 @@ public class LevelTests : GameTest
         Assert.Contains("Admob: showRewardedVideo", Log);
     }
 
-    [Fact] // L14
+    [Fact]
     public void Tutorial_hand_shows_after_a_pick_up_a_double_tap_hides_it_and_both_follow_the_banner()
     {
         Open(1);
@@ -418,7 +418,7 @@ public class LevelTests : GameTest
         Assert.Equal(0f, Alpha("Hand"));
     }
 
-    [Fact] // L15
+    [Fact]
     public void Interactable_area_runs_its_actions_and_with_its_item_the_item_actions_too()
     {
         Open(1);
@@ -440,7 +440,7 @@ public class LevelTests : GameTest
         Assert.False(Get<Collider2D>("Rug").enabled);
     }
 
-    [Fact] // L16
+    [Fact]
     public void Each_sound_effect_plays_only_while_sounds_are_on()
     {
         Open(1);

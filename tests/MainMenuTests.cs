@@ -1,11 +1,11 @@
-// M1-M7: the main menu (scene 0) as the example lays it out, played with taps and keys.
+// The main menu (scene 0) as the example lays it out, played with taps and keys.
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
 public class MainMenuTests : GameTest
 {
-    [Theory] // M1, and the loading modes
+    [Theory]
     [InlineData(null, false, false)]
     [InlineData("WithoutFalling", true, false)]
     [InlineData("TunnelAtStart", true, true)]
@@ -28,7 +28,7 @@ public class MainMenuTests : GameTest
         Assert.Equal(musicAtOnce ? 1 : 0, Alpha("Logo"));
     }
 
-    [Fact] // M2
+    [Fact]
     public void Play_opens_the_lobby_with_doors_unlocked_up_to_the_next_level_and_Back_returns()
     {
         PlayerPrefs.SetInt("LastCompletedLevel", 2);
@@ -48,7 +48,7 @@ public class MainMenuTests : GameTest
         Assert.False(Go("Lobby").activeSelf);
     }
 
-    [Fact] // M3
+    [Fact]
     public void An_unlocked_door_loads_its_level_after_the_fade_and_the_bar()
     {
         Open(0);
@@ -67,7 +67,7 @@ public class MainMenuTests : GameTest
         Assert.Equal(1u, LocationsManager.Instance.LevelNumber);
     }
 
-    [Fact] // M4
+    [Fact]
     public void Sound_button_switches_sounds_music_and_its_sprite()
     {
         Open(0);
@@ -81,7 +81,7 @@ public class MainMenuTests : GameTest
         Assert.Contains("Sound: buttonPressed", Log);
     }
 
-    [Theory] // M5
+    [Theory]
     [InlineData(false, "True")]
     [InlineData(true, "False")]
     public void Remove_ads_asks_the_store(bool approve, string adsAllowed)
@@ -95,7 +95,7 @@ public class MainMenuTests : GameTest
         Assert.Equal(adsAllowed, PlayerPrefs.GetString("AdsAllowed"));
     }
 
-    [Fact] // M5
+    [Fact]
     public void AdsAllowed_follows_the_remove_ads_receipt_once_the_store_starts()
     {
         PlayerPrefs.SetString("AdsAllowed", "False");
@@ -104,7 +104,7 @@ public class MainMenuTests : GameTest
         Assert.Equal("True", PlayerPrefs.GetString("AdsAllowed")); // the store holds no receipt
     }
 
-    [Fact] // M6
+    [Fact]
     public void Links_open_their_addresses()
     {
         Open(0);
@@ -116,7 +116,7 @@ public class MainMenuTests : GameTest
         Assert.Contains("OpenURL: market://details?id=com.example.escape_game", Log);
     }
 
-    [Fact] // M7
+    [Fact]
     public void Escape_and_Backspace_toggle_the_exit_menu_Cancel_hides_it_Exit_quits()
     {
         Open(0);

@@ -1,4 +1,4 @@
-// P1-P6: the game's public calls, made the way the game or a scene makes them.
+// The game's public calls, made the way the game or a scene makes them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,7 +7,7 @@ using Xunit;
 
 public class PublicCallTests : GameTest
 {
-    [Fact] // P1
+    [Fact]
     public void GameState_round_trips_name_default_object_states_and_items()
     {
         var states = new Dictionary<string, byte[]> { ["Hall/Door"] = new byte[] { 1, 0, 0, 0, 128, 63 }, ["Box"] = new byte[] { 0 } };
@@ -34,7 +34,7 @@ public class PublicCallTests : GameTest
             state.StateData);
     }
 
-    [Fact] // P2
+    [Fact]
     public void GameGlobalSettings_seeds_coins_raises_changes_and_lists_the_store()
     {
         int told = -1;
@@ -61,7 +61,7 @@ public class PublicCallTests : GameTest
         Assert.Equal("dare_to_escape.coins150", GameGlobalSettings.CoinsPack3ID);
     }
 
-    [Fact] // P3
+    [Fact]
     public void LevelRecorder_keeps_the_highest_completed_level()
     {
         PlayerPrefs.SetInt("LastCompletedLevel", 2);
@@ -75,7 +75,7 @@ public class PublicCallTests : GameTest
         Assert.Same(recorder, LevelRecorder.Instance);
     }
 
-    [Fact] // P4
+    [Fact]
     public void Item_fits_its_image_into_the_frames_and_runs_its_size_commands()
     {
         Open(1);
@@ -98,7 +98,7 @@ public class PublicCallTests : GameTest
         Assert.False(key.sprite.enabled);
     }
 
-    [Fact] // P5
+    [Fact]
     public void Inventory_loads_sets_reports_and_resets_its_events()
     {
         Open(1);
@@ -121,7 +121,7 @@ public class PublicCallTests : GameTest
         Assert.Same(key, inv.SelectedItem);
     }
 
-    [Fact] // P6
+    [Fact]
     public void Tests_component_logs_its_results()
     {
         var scratch = new GameObject("Tests").AddComponent<Tests>();
