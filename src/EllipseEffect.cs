@@ -74,7 +74,7 @@ public class EllipseEffect : HintEffect
 				this.noise.enabled = false;
 				this.particles.Play();
 				base.StartCoroutine(this.Route(this.particles.transform, (from trans in this.routePoints
-				select trans.localPosition).ToArray<Vector3>(), true));
+				select trans.localPosition).ToArray(), true));
 			}
 		}
 	}
@@ -122,6 +122,6 @@ public class EllipseEffect : HintEffect
 	{
 		this.particles.Play();
 		base.StartCoroutine(this.Route(this.particles.transform, (from point in this.routePoints
-		select point.localPosition).ToArray<Vector3>(), false));
+		select point.localPosition).ToArray(), false));
 	}
 }
