@@ -104,6 +104,6 @@ public class LevelLoader : MonoBehaviour
         yield return new WaitForSeconds(0.4f);
         onNewSceneLoading();
 
-        var operation = SceneManager.LoadSceneAsync(levelIndex);
+        SceneManager.LoadSceneAsync(levelIndex);
     }
 }
