@@ -367,12 +367,6 @@ public static class Scenes
         return found.FirstOrDefault(go => go.activeInHierarchy) ?? found.FirstOrDefault();
     }
 
-    public static T Find<T>(string pathOrName) where T : class
-    {
-        var go = Find(pathOrName);
-        return go == null ? null : go.GetComponent<T>();
-    }
-
     // The active objects as an indented tree, with what a player sees of each.
     public static string Dump(GameObject from = null)
     {
